@@ -296,14 +296,12 @@ public sealed class LanguageProvider : INotifyPropertyChanged
     }
 
     /// <summary>
-    /// The name passed matches no property on this class, so it does not single out any one
-    /// property.
+    /// An empty name means every property changed, so no label has to be named one by one.
     /// </summary>
     private void OnLanguageChanged(object? sender, EventArgs e)
     {
-        // Bindings that only listen for specific property names will not see this event; keep that
-        // in mind before relying on it to refresh a particular label.
-        OnPropertyChanged("OnLanguageChanged");
+        // WPF re-reads every binding to this object, the indexer's included, on an empty name.
+        OnPropertyChanged(string.Empty);
     }
 
     private void OnPropertyChanged([CallerMemberName] string? propertyName = null)
