@@ -17,7 +17,6 @@ public enum AppWorkspace { Onboarding, SimpleMode, ProfessionalMode }
 public sealed class AppStateViewModel : ObservableObject
 {
     private const string OkAccent = "#22C55E", AlertAccent = "#EF4444", OffAccent = "#94A3B8", InfoAccent = "#3B82F6";
-    private const int MaxLogs = 200;
     private static LanguageProvider L => LanguageProvider.Instance;
 
     private readonly IGuardPlatformServices _platform;
@@ -536,17 +535,10 @@ public sealed class AppStateViewModel : ObservableObject
         AddLog(title, detail, category);
     }
 
-    /// <summary>Newest first; capped so a long run cannot grow the list without end.</summary>
-    private void AddLog(string title, string detail, string category)
-    {
-        var item = new EvidenceTimelineItem(DateTime.Now.ToString("HH:mm:ss", CultureInfo.InvariantCulture), title, detail, category);
-        CollectionUpdateHelper.UpdateOnUiThread(RecentLogs, c =>
-        {
-            c.Insert(0, item);
-            if (c.Count > MaxLogs)
-                c.RemoveAt(MaxLogs);
-        });
-    }
+    /// <summary>Newest first, so the log reads from the latest action down.</summary>
+    private void AddLog(string title, string detail, string category) =>
+        CollectionUpdateHelper.InsertOnUiThread(RecentLogs, 0,
+            new EvidenceTimelineItem(DateTime.Now.ToString("HH:mm:ss", CultureInfo.InvariantCulture), title, detail, category));
 
     private void Raise(params string[] names)
     {
