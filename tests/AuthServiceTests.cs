@@ -128,4 +128,38 @@ public sealed class AuthServiceTests(AuthStubFixture stub) : IClassFixture<AuthS
         Assert.False(sent);
         Assert.Equal(LanguageProvider.Instance.Error_NetworkError, error);
     }
+
+    /// <summary>
+    /// The failures the stand-in never gives: a 5xx page, a refusal with no message and a server
+    /// that never answers, each with its own text.
+    /// </summary>
+    [Theory]
+    [InlineData(502, "Error_ServerError")]
+    [InlineData(400, "Error_SendOtpFailed")]
+    [InlineData(0, "Error_RequestTimeout")]
+    public async Task FailuresWithoutAServerMessageGiveTheirOwnText(int status, string key)
+    {
+        var client = new HttpClient(new FixedReply(status)) { BaseAddress = new Uri("http://auth.test/"), Timeout = TimeSpan.FromMilliseconds(200) };
+
+        var (sent, error, _) = await new AuthService(client).SendOtpAsync("13900000005");
+
+        Assert.False(sent);
+        Assert.Equal(LanguageProvider.Instance[key], error);
+    }
+
+    /// <summary>
+    /// Answers every request with a bare status; 0 never answers, so the client's timeout fires.
+    /// </summary>
+    private sealed class FixedReply(int status) : HttpMessageHandler
+    {
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            if (status == 0)
+            {
+                await Task.Delay(Timeout.Infinite, cancellationToken);
+            }
+
+            return new HttpResponseMessage((HttpStatusCode)status);
+        }
+    }
 }

@@ -407,7 +407,7 @@ public sealed class AppStateViewModel : ObservableObject
 
         CollectionUpdateHelper.ClearAndAddRangeOnUiThread(RuntimeSummaryItems, new DashboardMetricItem[]
         {
-            new(L["Metric_Runtime"], Protection.RuntimeText, string.Empty, OkAccent),
+            new(L.SimpleModeDuration.TrimEnd(':', '：'), Protection.RuntimeText, string.Empty, OkAccent),
             new(L["Metric_Alerts"], _alertCount.ToString(CultureInfo.InvariantCulture), LatestAlertText, AlertAccent),
             new(L["EvidenceArtifacts"], _evidenceCount.ToString(CultureInfo.InvariantCulture), string.Empty, InfoAccent),
             new(L["Metric_LastCheck"], DateTime.Now.ToString("HH:mm:ss", CultureInfo.InvariantCulture), string.Empty, InfoAccent),
