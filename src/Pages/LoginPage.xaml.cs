@@ -130,7 +130,7 @@ public partial class LoginPage : Window
         SendCodeButton.Content = $"{_countdownSeconds}{LanguageProvider.Instance.Seconds}{LanguageProvider.Instance.RetryLater}";
     }
 
-    private bool IsValidPhoneNumber(string phone)
+    internal static bool IsValidPhoneNumber(string phone)
     {
         // Eleven digits: a leading 1, then 3–9, then nine more digits. For example, 13900000000
         // passes and 12000000000 fails.

@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using System.Windows;
 
 using PeekSentry.WPF.Behaviors;
@@ -28,8 +27,8 @@ public sealed partial class RegisterPage : Window
         var phone = WatermarkTextBoxBehavior.GetInputText(PhoneTextBox).Trim();
         var password = PasswordBox.Password;
 
-        // The same phone rule as LoginPage; then the fields top to bottom.
-        var error = !Regex.IsMatch(phone, @"^1[3-9]\d{9}$") ? texts.Error_PhoneInvalid
+        // LoginPage's own phone rule, then the fields top to bottom.
+        var error = !LoginPage.IsValidPhoneNumber(phone) ? texts.Error_PhoneInvalid
             : password.Length == 0 ? texts.Error_PasswordEmpty
             : password.Length < 6 ? texts.Error_PasswordTooShort
             : password != ConfirmPasswordBox.Password ? texts.Error_PasswordMismatch
