@@ -60,19 +60,19 @@ internal static class RuntimePaths
                     return;
                 }
 
-                _runtimeRoot = ResolveRuntimeRoot();
+                // The root is published only once its folder exists and legacy data is copied, so
+                // a caller waiting on the lock never sees a half-ready folder.
+                var runtimeRoot = ResolveRuntimeRoot();
+                Directory.CreateDirectory(runtimeRoot);
+                TryMigrateLegacyRuntimeData(runtimeRoot);
+                _runtimeRoot = runtimeRoot;
             }
-
-            Directory.CreateDirectory(_runtimeRoot);
-            // Migration runs only on this path, so a caller that reaches EnsureInitialized first
-            // skips copying legacy data.
-            TryMigrateLegacyRuntimeData(_runtimeRoot);
         });
     }
 
     /// <summary>
-    /// Resolves and creates the root synchronously for callers that arrive before InitializeAsync
-    /// finishes.
+    /// Resolves, creates and migrates the root synchronously for callers that arrive before
+    /// InitializeAsync takes the lock; a caller that arrives while it runs waits for it.
     /// </summary>
     private static void EnsureInitialized()
     {
@@ -82,8 +82,10 @@ internal static class RuntimePaths
             {
                 if (_runtimeRoot is null)
                 {
-                    _runtimeRoot = ResolveRuntimeRoot();
-                    Directory.CreateDirectory(_runtimeRoot);
+                    var runtimeRoot = ResolveRuntimeRoot();
+                    Directory.CreateDirectory(runtimeRoot);
+                    TryMigrateLegacyRuntimeData(runtimeRoot);
+                    _runtimeRoot = runtimeRoot;
                 }
             }
         }

@@ -121,6 +121,8 @@ public sealed class BatchObservableCollection<T> : ObservableCollection<T>
             // in finally so a throwing enumerator still leaves the view refreshed with whatever
             // was added.
             _suppressNotifications = false;
+            OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(Count)));
+            OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Item[]"));
             OnCollectionChanged(new System.Collections.Specialized.NotifyCollectionChangedEventArgs(
                 System.Collections.Specialized.NotifyCollectionChangedAction.Reset));
         }
@@ -145,6 +147,8 @@ public sealed class BatchObservableCollection<T> : ObservableCollection<T>
         finally
         {
             _suppressNotifications = false;
+            OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(Count)));
+            OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Item[]"));
             OnCollectionChanged(new System.Collections.Specialized.NotifyCollectionChangedEventArgs(
                 System.Collections.Specialized.NotifyCollectionChangedAction.Reset));
         }
@@ -157,8 +161,8 @@ public sealed class BatchObservableCollection<T> : ObservableCollection<T>
     }
 
     /// <summary>
-    /// Only CollectionChanged is filtered; PropertyChanged for Count and the indexer is not
-    /// suppressed here.
+    /// Only CollectionChanged is filtered; the range methods raise Count and the indexer themselves,
+    /// since writing to Items raises neither.
     /// </summary>
     protected override void OnCollectionChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
     {
