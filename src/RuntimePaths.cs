@@ -44,35 +44,13 @@ internal static class RuntimePaths
     /// </summary>
     public static Task InitializeAsync()
     {
-        return Task.Run(() =>
-        {
-            // Unlocked fast path; the locked re-check below keeps two racing callers from
-            // resolving the root twice.
-            if (_runtimeRoot is not null)
-            {
-                return;
-            }
-
-            lock (_initLock)
-            {
-                if (_runtimeRoot is not null)
-                {
-                    return;
-                }
-
-                // The root is published only once its folder exists and legacy data is copied, so
-                // a caller waiting on the lock never sees a half-ready folder.
-                var runtimeRoot = ResolveRuntimeRoot();
-                Directory.CreateDirectory(runtimeRoot);
-                TryMigrateLegacyRuntimeData(runtimeRoot);
-                _runtimeRoot = runtimeRoot;
-            }
-        });
+        return Task.Run(EnsureInitialized);
     }
 
     /// <summary>
     /// Resolves, creates and migrates the root synchronously for callers that arrive before
-    /// InitializeAsync takes the lock; a caller that arrives while it runs waits for it.
+    /// InitializeAsync takes the lock; a caller that arrives while it runs waits for it. The root is
+    /// published only once its folder exists and legacy data is copied.
     /// </summary>
     private static void EnsureInitialized()
     {
