@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.ComponentModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Microsoft.Extensions.Logging;
@@ -121,10 +123,10 @@ public sealed class BatchObservableCollection<T> : ObservableCollection<T>
             // in finally so a throwing enumerator still leaves the view refreshed with whatever
             // was added.
             _suppressNotifications = false;
-            OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(Count)));
-            OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Item[]"));
-            OnCollectionChanged(new System.Collections.Specialized.NotifyCollectionChangedEventArgs(
-                System.Collections.Specialized.NotifyCollectionChangedAction.Reset));
+            OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
+            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(
+                NotifyCollectionChangedAction.Reset));
         }
     }
 
@@ -147,10 +149,10 @@ public sealed class BatchObservableCollection<T> : ObservableCollection<T>
         finally
         {
             _suppressNotifications = false;
-            OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(Count)));
-            OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Item[]"));
-            OnCollectionChanged(new System.Collections.Specialized.NotifyCollectionChangedEventArgs(
-                System.Collections.Specialized.NotifyCollectionChangedAction.Reset));
+            OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
+            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(
+                NotifyCollectionChangedAction.Reset));
         }
     }
 
@@ -164,7 +166,7 @@ public sealed class BatchObservableCollection<T> : ObservableCollection<T>
     /// Only CollectionChanged is filtered; the range methods raise Count and the indexer themselves,
     /// since writing to Items raises neither.
     /// </summary>
-    protected override void OnCollectionChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+    protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
     {
         if (!_suppressNotifications)
         {

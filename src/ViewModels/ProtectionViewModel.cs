@@ -1,12 +1,13 @@
 using System;
 using System.Windows.Threading;
 using Microsoft.Extensions.Logging;
+using PeekSentry.WPF.Services.Contracts;
 
 namespace PeekSentry.WPF.ViewModels;
 
 public sealed class ProtectionViewModel : ObservableObject
 {
-    private readonly PeekSentry.WPF.Services.Contracts.IGuardPlatformServices _platformServices;
+    private readonly IGuardPlatformServices _platformServices;
     private readonly ILogger<ProtectionViewModel> _logger;
     private bool _isProtectionActive;
     private bool _isProtectionTransitionInProgress;
@@ -17,7 +18,7 @@ public sealed class ProtectionViewModel : ObservableObject
     private string _runtimeText = "00:00:00";
 
     public ProtectionViewModel(
-        PeekSentry.WPF.Services.Contracts.IGuardPlatformServices platformServices,
+        IGuardPlatformServices platformServices,
         ILogger<ProtectionViewModel> logger)
     {
         _platformServices = platformServices ?? throw new ArgumentNullException(nameof(platformServices));
