@@ -32,12 +32,12 @@ public sealed class LanguageProvider : INotifyPropertyChanged
     public string this[string key] => GetString(key);
 
     // Common strings for convenient access
-    public string AppTitle => GetString("AppTitle");
     /// <summary>
     /// Each property name matches its resource key exactly, so adding a string means adding the key
     /// to Strings and a property with the same literal; a typo in the literal shows the key itself
     /// on screen rather than failing.
     /// </summary>
+    public string AppTitle => GetString("AppTitle");
     public string SimpleMode => GetString("SimpleMode");
     public string ProfessionalMode => GetString("ProfessionalMode");
     public string StartProtection => GetString("StartProtection");
@@ -198,11 +198,11 @@ public sealed class LanguageProvider : INotifyPropertyChanged
     public string CurrentlyIdle => GetString("CurrentlyIdle");
     
     // Error Messages
-    public string Error_PhoneEmpty => GetString("Error_PhoneEmpty");
     /// <summary>
     /// Error messages shown by login, registration and request handling, keyed with an Error_
     /// prefix.
     /// </summary>
+    public string Error_PhoneEmpty => GetString("Error_PhoneEmpty");
     public string Error_PhoneInvalid => GetString("Error_PhoneInvalid");
     public string Error_CodeInvalid => GetString("Error_CodeInvalid");
     public string Error_PasswordEmpty => GetString("Error_PasswordEmpty");
@@ -219,10 +219,10 @@ public sealed class LanguageProvider : INotifyPropertyChanged
     public string Error_Unknown => GetString("Error_Unknown");
     
     // Password Strength Messages
-    public string PasswordStrength_Weak => GetString("PasswordStrength_Weak");
     /// <summary>
     /// Strength labels and the match hint for the password fields.
     /// </summary>
+    public string PasswordStrength_Weak => GetString("PasswordStrength_Weak");
     public string PasswordStrength_Medium => GetString("PasswordStrength_Medium");
     public string PasswordStrength_Strong => GetString("PasswordStrength_Strong");
     public string PasswordStrength_VeryStrong => GetString("PasswordStrength_VeryStrong");

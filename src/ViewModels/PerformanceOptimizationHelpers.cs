@@ -11,13 +11,11 @@ namespace PeekSentry.WPF.ViewModels;
 
 /// <summary>
 /// 支持异步执行和取消的 RelayCommand
+/// Wraps an async delegate as a WPF command; while one run is pending, CanExecute returns false
+/// so the command cannot start twice.
 /// </summary>
 public sealed class AsyncRelayCommand<T> : ICommand
 {
-    /// <summary>
-    /// Wraps an async delegate as a WPF command; while one run is pending, CanExecute returns false
-    /// so the command cannot start twice.
-    /// </summary>
     private readonly Func<T?, Task> _execute;
     private readonly Func<T?, bool>? _canExecute;
     private readonly ILogger? _logger;
