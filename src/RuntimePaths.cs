@@ -94,8 +94,7 @@ internal static class RuntimePaths
     {
         try
         {
-            var appRoot = AppContext.BaseDirectory;
-            var legacyRuntimeRoot = Path.Combine(appRoot, RuntimeDataDirectoryName);
+            var legacyRuntimeRoot = Path.Combine(AppContext.BaseDirectory, RuntimeDataDirectoryName);
             // Skips when the old folder beside the program is absent, or when it already is the
             // current root, so it is never copied onto itself.
             if (!Directory.Exists(legacyRuntimeRoot) ||

@@ -89,8 +89,7 @@ public partial class LoginPage : Window
     private void GoToRegisterButton_Click(object sender, RoutedEventArgs e)
     {
         // The registration window gets the same callback, so a sign-up reaches the same handler.
-        var registerPage = new RegisterPage(_authService, _onLoginSuccess);
-        registerPage.Show();
+        new RegisterPage(_authService, _onLoginSuccess).Show();
         Close();
     }
 
